@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class Base : MonoBehaviour
+{
+    [SerializeField]
+    public float buildingHealth;
+    void Start()
+    {
+        
+    }
+
+
+    void Update()
+    {
+        
+    }
+}

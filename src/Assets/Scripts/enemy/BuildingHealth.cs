@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class BuildingHealth : MonoBehaviour
+{
+    float Health;
+
+    Base baseScript;
+
+    BaseHeal baseHeal;
+    void Start()
+    {
+        baseHeal = GetComponent<BaseHeal>();
+        baseScript = GetComponent<Base>();
+        Health = baseScript.buildingHealth;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+
+    }
+
+    public void TakeDamage(float damage)
+    {
+        Health -= damage;
+        if (Health <= 0)
+        {
+            Destroy(gameObject);
+        }
+    }
+    public void TakeDamage(float damage,bool a)
+    {
+        Health -= damage;
+        if (Health <= 0)
+        {
+            baseHeal.HealDown();
+            
+        }
+    }
+
+}
