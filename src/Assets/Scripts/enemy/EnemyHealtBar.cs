@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.TextCore.Text;
 
 public class EnemyHealtBar : MonoBehaviour
 {
