@@ -172,7 +172,9 @@ public static class Game
         for (int i = 0; i < 3; i++) UnityEngine.Object.Instantiate(xp, new Vector3(0, 1.5f + 0.7f * i), Quaternion.identity);
 
         Add<BoxCollider2D>(Building<Base>("Base1", -5, 2.5f, 100), "size", new Vector2(1.5f, 1.5f));
-        Add<BoxCollider2D>(Building<Base>("Base2", 5, 2.5f, 100), "size", new Vector2(1.5f, 1.5f));
+        GameObject base2 = Building<Base>("Base2", 5, 2.5f, 100);
+        Add<BoxCollider2D>(base2, "size", new Vector2(1.5f, 1.5f));
+        Add<EnemyHealtBar>(base2, "healtbarUI", bar.transform, "offset", new Vector3(0, 1.2f), "isBuild", true);
         GameObject healBase = Building<BaseHeal>("HealBase", 0, -3.5f, 60, "healItem", healItem);
         Add<GlowEffect>(healBase, "instensity", 100);
         Add<CircleCollider2D>(healBase, "isTrigger", true, "radius", 1.5f);

@@ -217,11 +217,11 @@ public class JobTests : Play
         Quiet();
         Spawn("Follower", -3, 4.5f);
         Do("wait 0.4");
-        Assert.Equal(40, Width("EnemyBar(Clone)"));
+        Assert.Equal(40, Bars.Last().sizeDelta.x);
         Assert.Contains("_FlashAmount", Line("Follower(Clone)"));
         Do("wait 1.5");
         Assert.Null(Find("Follower(Clone)"));
-        Assert.Null(Find("EnemyBar(Clone)"));
+        Assert.Single(Bars);
         Assert.NotNull(Find("DeathEffect(Clone)"));
         Assert.Equal(4, UnityEngine.Object.FindObjectsByType<pickXP>(FindObjectsSortMode.None).Length);
 
@@ -241,10 +241,24 @@ public class JobTests : Play
         GameObject follower = Spawn("Follower", 3, 0);
         Do("wait 0.5");
         Vector3 screen = Camera.main.WorldToScreenPoint(follower.transform.position + new Vector3(0, 0.7f));
-        Assert.InRange(Vector2.Distance(screen, At("EnemyBar(Clone)")), 0, 5);
+        Assert.InRange(Vector2.Distance(screen, Bars.Last().position), 0, 5);
         follower.GetComponent<Health>().TakeDamage(15);
         Do("wait 0.1");
-        Assert.Equal(30, Width("EnemyBar(Clone)"));
+        Assert.Equal(30, Bars.Last().sizeDelta.x);
+    }
+
+    [Fact]
+    public void J15_BaseBarFollowsItsBaseAndShrinksUnderAttack()
+    {
+        Quiet();
+        Find("Base1").SetActive(false);
+        Find("HealBase").SetActive(false);
+        RectTransform bar = Bars.Single();
+        Assert.Equal(Camera.main.WorldToScreenPoint(Find("Base2").transform.position + new Vector3(0, 1.2f)), bar.position);
+        Assert.Equal(60, bar.sizeDelta.x, 3);
+        Spawn("Attacker", 9, 5);
+        Do("wait 6");
+        Assert.InRange(bar.sizeDelta.x, 1, 50);
     }
 
     [Fact]

@@ -45,6 +45,7 @@ public abstract class Play : IDisposable
     protected static GameObject Spawn(string prefab, float x, float y) => UnityEngine.Object.Instantiate(Game.prefabs[prefab], new Vector3(x, y), Quaternion.identity);
     protected static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     protected static float Width(string name) => ((RectTransform)Find(name).transform).sizeDelta.x;
+    protected static RectTransform[] Bars => Find("EnemysHealtBar").transform.Cast<RectTransform>().ToArray();
     protected static Vector2 At(string name) => Find(name).transform.position;
     protected static Health PlayerHealth => Find("Player").GetComponent<Health>();
 

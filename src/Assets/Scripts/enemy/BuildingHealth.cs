@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class BuildingHealth : MonoBehaviour
 {
-    float Health;
+    public float Health;
 
     Base baseScript;
 

@@ -35,7 +35,7 @@ public class EnemyHealtBar : MonoBehaviour
 
         InstantiateHealtBar();
 
-        widthHealth = healthBar.rect.width / health.health;
+        widthHealth = healthBar.rect.width / (isBuild ? bHealth.Health : health.health);
     }
     void Update()
     {
@@ -59,7 +59,7 @@ public class EnemyHealtBar : MonoBehaviour
     }
     void updateHealthUI()
     {
-        float newWidth = health.health * widthHealth;
+        float newWidth = (isBuild ? bHealth.Health : health.health) * widthHealth;
         healthBar.sizeDelta = new Vector2(newWidth, healthBar.sizeDelta.y);
     
     }
