@@ -212,6 +212,25 @@ public class JobTests : Play
     }
 
     [Fact]
+    public void J13_HealBaseGoesDownUnderAttackAndComesBack()
+    {
+        Quiet();
+        Find("Base1").SetActive(false);
+        Find("Base2").SetActive(false);
+        GameObject attacker = Spawn("Attacker", 9, -5);
+        Do("wait 12");
+        Assert.NotNull(Find("HealBase"));
+        Assert.Contains("_Color=RGB(2.55, 0, 0)", Line("HealBase"));
+
+        attacker.GetComponent<Health>().TakeDamage(30);
+        PlayerHealth.TakeDamage(50);
+        Do("move 0 -1", "wait 1", "move 0 0", "wait 20");
+        Assert.Equal(100, Width("HealthBar"));
+        Do("wait 10");
+        Assert.Equal(140, Width("HealthBar"));
+    }
+
+    [Fact]
     public void J14_HitsFlashAndKillAndThePlayerDies()
     {
         Quiet();

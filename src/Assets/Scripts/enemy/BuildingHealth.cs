@@ -23,6 +23,11 @@ public class BuildingHealth : MonoBehaviour
 
     public void TakeDamage(float damage)
     {
+        if (baseHeal != null)
+        {
+            TakeDamage(damage, true);
+            return;
+        }
         Health -= damage;
         if (Health <= 0)
         {
