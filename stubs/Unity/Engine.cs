@@ -14,7 +14,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameTime = 0.02f;
+        const float FrameTime = 0.02f;
         public static bool quit;
         internal static readonly List<GameObject> objects = new();
         internal static readonly List<Coroutine> routines = new();
