@@ -110,6 +110,11 @@ public class JobTests : Play
         Do("wait 1.1");
         Assert.Null(Find("RangeCircle"));
 
+        // A mortar light falls on the turret one stands on: the last trigger the player stayed in has no TurretShooter.
+        Spawn("MortarLight", -3, 1.5f);
+        Do("wait 0.1", "turret");
+        Assert.Equal("1", Text("Turrets"));
+
         Do("move 1 0", "wait 1", "move 0 0", "turret");
         Assert.Equal("0", Text("Turrets"));
         Assert.Equal(At("Player"), At("Turret(Clone)"));
@@ -158,6 +163,26 @@ public class JobTests : Play
         Do("wait 0.5");
         Assert.Equal(Vector2.zero, body.linearVelocity);
         Assert.Contains("isForward=False", Line("Charger(Clone)"));
+    }
+
+    [Fact]
+    public void J09_BlockedChargerGivesUpAndChargesAgain()
+    {
+        Quiet();
+        GameObject charger = Spawn("Charger", 6, 0);
+        Rigidbody2D body = charger.GetComponent<Rigidbody2D>();
+        int charges = 0;
+        bool charging = false;
+        Vector3 wall = Vector3.zero;
+        for (int frame = 0; frame < 400; frame++)
+        {
+            Engine.Frame();
+            if (!charging && body.linearVelocity.x < -7 && ++charges == 1) wall = charger.transform.position;
+            charging = body.linearVelocity.x < -7;
+            // A wall holds the charger where its first charge began.
+            if (charges > 0) charger.transform.position = wall;
+        }
+        Assert.True(charges > 1);
     }
 
     [Fact]
@@ -251,6 +276,20 @@ public class JobTests : Play
         Assert.Null(Find("Player"));
         Assert.Equal(0, Time.timeScale);
         Assert.Contains("shown", Line("PauseMenu"));
+    }
+
+    [Fact]
+    public void J14_EveryBoneEndsItsFlash()
+    {
+        Quiet();
+        GameObject bones = new GameObject("Bones");
+        for (int i = 0; i < 5; i++) new GameObject("Bone").AddComponent<SpriteRenderer>().transform.SetParent(bones.transform);
+        Game.Set(bones.AddComponent<DamageFlash>(), "isBones", true);
+        UnityEngine.Object.Instantiate(bones, Vector3.zero, Quaternion.identity).GetComponent<DamageFlash>().DamageFlasherCaller();
+        Do("wait 1");
+        string[] flashes = Engine.Show().Split('\n').Where(l => l.Contains("_FlashAmount")).ToArray();
+        Assert.Equal(5, flashes.Length);
+        Assert.All(flashes, l => Assert.EndsWith("_FlashAmount=0", l));
     }
 
     [Fact]

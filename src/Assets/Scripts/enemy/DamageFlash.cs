@@ -38,13 +38,12 @@ public class DamageFlash : MonoBehaviour
         float elapsedTime = 0f;
         while (elapsedTime < .25f)
         {
+            elapsedTime += Time.deltaTime;
             foreach (var item in spriteRenderers)
             {
-                elapsedTime += Time.deltaTime;
                 item.material.SetFloat("_FlashAmount", Mathf.Lerp(1f, 0f, elapsedTime / .25f));
-                yield return null;
             }
-
+            yield return null;
         }
     }
     public IEnumerator DamageFlasher()

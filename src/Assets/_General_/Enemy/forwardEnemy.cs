@@ -99,12 +99,15 @@ public class ForwardEnemy : Enemy
         yield return new WaitUntil(() => animator.GetCurrentAnimatorStateInfo(0).normalizedTime > 1 && animator.GetCurrentAnimatorStateInfo(0).IsTag("forward"));
         LightDirection(direction);
 
+        float forwardTime = 0f;
         while (
             (Vector2.Distance(firstLocation, transform.position) < forwardDistanceToTravel) &&
-            (!cldr2d.IsTouchingLayers(layerMask))
+            (!cldr2d.IsTouchingLayers(layerMask)) &&
+            (forwardTime < forwardDistanceToTravel / forwardSpeed)
             )
         {
             RoadToLocation(forwardSpeed, direction);
+            forwardTime += Time.deltaTime;
             yield return null;
         }
 

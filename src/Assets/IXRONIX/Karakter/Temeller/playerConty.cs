@@ -153,7 +153,7 @@ public class Player : MonoBehaviour
                 turretCount--;
                 TurretUI();
             }
-            else
+            else if (otherColiider2D != null && otherColiider2D.GetComponent<TurretShooter>() != null)
             {
                 StartCoroutine(otherColiider2D.GetComponent<TurretShooter>().ShowCircle());
             }
