@@ -34,7 +34,7 @@ public class BuildingHealth : MonoBehaviour
             Destroy(gameObject);
         }
     }
-    public void TakeDamage(float damage,bool a)
+    public void TakeDamage(float damage,bool isHealBase)
     {
         Health -= damage;
         if (Health <= 0)

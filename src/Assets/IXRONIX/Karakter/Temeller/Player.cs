@@ -40,7 +40,7 @@ public class Player : MonoBehaviour
 
     [SerializeField] public LevelUP levelUP;
 
-    int x;
+    int level;
     int turretCount;
     float currentXP;
     bool dodgeBoost;
@@ -104,8 +104,8 @@ public class Player : MonoBehaviour
 
     void increaseLevel()
     {
-        x++;
-        levelCounter.text = x.ToString();
+        level++;
+        levelCounter.text = level.ToString();
         addTurret(1);
         levelUP.setActiveTrueLevelUpGameobject();
     }
