@@ -35,7 +35,7 @@ public class TurretShooter : MonoBehaviour
             GameObject instance = Instantiate(ammoPrefab, transform.position, Quaternion.identity);
             Rigidbody2D rb = instance.GetComponent<Rigidbody2D>();
 
-            Vector2 destination = (Vector2)(target.transform.position - transform.position).normalized;
+            Vector2 destination = (target.transform.position - transform.position).normalized;
             rb.linearVelocity = destination * ammoSpeed;
 
             timeToFire = timeToNextFire;

@@ -16,7 +16,7 @@ public class ExploderTrigger : MonoBehaviour
             Destroy(other.gameObject);
             foreach (var item in directions)
                 {
-                Rigidbody2D rb = Instantiate(prefabprojectile, transform.position, Unity.Mathematics.quaternion.identity).GetComponent<Rigidbody2D>(); ;
+                Rigidbody2D rb = Instantiate(prefabprojectile, transform.position, Unity.Mathematics.quaternion.identity).GetComponent<Rigidbody2D>();
                     rb.linearVelocity = item * projectileSpeed;
                 Debug.Log(item);
                 }

@@ -39,7 +39,7 @@ public class BaseAttackEnemy : Enemy
 
         int index = r.Next(0, bases.Count);
 
-        return (Vector2)bases[index].transform.position;
+        return bases[index].transform.position;
     }
 
 

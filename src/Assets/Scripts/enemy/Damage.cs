@@ -19,8 +19,6 @@ public class Damage : MonoBehaviour
         {
             if (collision.collider.GetComponent<Health>() is Health health)
             {
-                Vector2 collisionPont = collision.transform.position;
-
                 health.TakeDamage(damage);
                 Destroy(gameObject);
             }

@@ -60,7 +60,7 @@ public class Enemy : MonoBehaviour
 
         System.Random r = new();
         int index = r.Next(0, gameObjects.Count);
-        Instantiate(gameObjects[index],(Vector3)position,Quaternion.identity);
+        Instantiate(gameObjects[index],position,Quaternion.identity);
     }
 
 

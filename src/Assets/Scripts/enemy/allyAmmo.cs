@@ -22,8 +22,6 @@ public class allyAmmo : MonoBehaviour
 
             if (collision.collider.GetComponent<Health>() is Health health)
             {
-                Vector2 collisionPont = collision.transform.position;
-
                 health.TakeDamage(damage);
                 Destroy(gameObject);
             }

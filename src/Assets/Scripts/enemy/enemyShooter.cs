@@ -66,7 +66,7 @@ public class enemyShooter : MonoBehaviour
         GameObject instance = Instantiate(firePrefab, transform.position, Quaternion.identity);
         Rigidbody2D rb = instance.GetComponent<Rigidbody2D>();
 
-        Vector2 destination = (Vector2)(player.transform.position - transform.position).normalized;
+        Vector2 destination = (player.transform.position - transform.position).normalized;
 
         rb.linearVelocity = destination * fireSpeed;
   
