@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The rules and branches the jobs rest on.
+// The rules and branches the game rests on.
 public class RuleTests : Play
 {
     [Fact]

@@ -5,11 +5,11 @@ using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
 using Xunit;
 
-// One test a job of the game (J1-J18), played through the start's scenes and commands.
-public class JobTests : Play
+// One test for each thing the game does, played through the start's scenes and commands.
+public class GameTests : Play
 {
     [Fact]
-    public void J01_PlayButtonLoadsTheGameScene()
+    public void PlayButtonLoadsTheGameScene()
     {
         Assert.Contains("shown: PlayButton", Line("MainMenu"));
         Do("click PlayButton");
@@ -18,7 +18,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J02_EscapePausesResumesRestartsAndQuits()
+    public void EscapePausesResumesRestartsAndQuits()
     {
         Quiet();
         Do("key escape");
@@ -37,7 +37,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J03_MoveSetsTheVelocityAndTheFacing()
+    public void MoveSetsTheVelocityAndTheFacing()
     {
         Quiet();
         Do("move 1 0", "wait 1");
@@ -49,7 +49,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J04_DodgeSpendsStaminaDashesZoomsAndRegenerates()
+    public void DodgeSpendsStaminaDashesZoomsAndRegenerates()
     {
         Quiet();
         Rigidbody2D body = Find("Player").GetComponent<Rigidbody2D>();
@@ -71,7 +71,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J05_XpLevelsUpAndTheChosenUpgradeApplies()
+    public void XpLevelsUpAndTheChosenUpgradeApplies()
     {
         Quiet();
         Do("move 0 1", "wait 0.8");
@@ -98,7 +98,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J06_TurretShowsItsRangeWhereOneStandsAndIsPlacedElsewhere()
+    public void TurretShowsItsRangeWhereOneStandsAndIsPlacedElsewhere()
     {
         Quiet();
         LevelUp();
@@ -121,7 +121,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J07_SpawnerSendsWavesFromItsSpawnPoints()
+    public void SpawnerSendsWavesFromItsSpawnPoints()
     {
         Do("click PlayButton", "wait 0.1");
         Assert.Equal("Wave: 0", Text("Wave"));
@@ -132,7 +132,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J08_FollowerChasesFacesAndHitsThePlayer()
+    public void FollowerChasesFacesAndHitsThePlayer()
     {
         Quiet();
         Find("Turret").SetActive(false);
@@ -146,7 +146,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J09_ChargerClosesInChargesAlongItsLightAndRests()
+    public void ChargerClosesInChargesAlongItsLightAndRests()
     {
         Quiet();
         GameObject charger = Spawn("Charger", 6, 0);
@@ -166,7 +166,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J09_BlockedChargerGivesUpAndChargesAgain()
+    public void BlockedChargerGivesUpAndChargesAgain()
     {
         Quiet();
         GameObject charger = Spawn("Charger", 6, 0);
@@ -186,7 +186,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J10_ShooterStopsInRangeAndShootsThePlayer()
+    public void ShooterStopsInRangeAndShootsThePlayer()
     {
         Quiet();
         GameObject shooter = Spawn("Shooter", 3.5f, 0);
@@ -199,7 +199,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J11_BossDropsAMortarOnThePlayer()
+    public void BossDropsAMortarOnThePlayer()
     {
         Quiet();
         GameObject boss = Spawn("Boss", 4, 0);
@@ -211,7 +211,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J12_AttackerWalksToABaseAndDestroysIt()
+    public void AttackerWalksToABaseAndDestroysIt()
     {
         Quiet();
         Find("Base1").SetActive(false);
@@ -225,7 +225,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J13_HealBaseHealsThePlayerThenLoads()
+    public void HealBaseHealsThePlayerThenLoads()
     {
         Quiet();
         PlayerHealth.TakeDamage(50);
@@ -237,7 +237,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J13_HealBaseGoesDownUnderAttackAndComesBack()
+    public void HealBaseGoesDownUnderAttackAndComesBack()
     {
         Quiet();
         Find("Base1").SetActive(false);
@@ -256,7 +256,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J14_HitsFlashAndKillAndThePlayerDies()
+    public void HitsFlashAndKillAndThePlayerDies()
     {
         Quiet();
         Spawn("Follower", -3, 4.5f);
@@ -279,7 +279,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J14_EveryBoneEndsItsFlash()
+    public void EveryBoneEndsItsFlash()
     {
         Quiet();
         GameObject bones = new GameObject("Bones");
@@ -293,7 +293,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J15_EnemyBarFollowsItsEnemyAndShrinks()
+    public void EnemyBarFollowsItsEnemyAndShrinks()
     {
         Quiet();
         GameObject follower = Spawn("Follower", 3, 0);
@@ -306,7 +306,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J15_BaseBarFollowsItsBaseAndShrinksUnderAttack()
+    public void BaseBarFollowsItsBaseAndShrinksUnderAttack()
     {
         Quiet();
         Find("Base1").SetActive(false);
@@ -320,7 +320,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J16_ExploderBurstsIntoFourProjectiles()
+    public void ExploderBurstsIntoFourProjectiles()
     {
         Quiet();
         Spawn("Exploder", 2, 0);
@@ -331,7 +331,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J17_LowHealthTurnsTheVignetteOnAndOff()
+    public void LowHealthTurnsTheVignetteOnAndOff()
     {
         Quiet();
         PlayerHealth.TakeDamage(70);
@@ -343,7 +343,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J18_HealTileIsSetOnOneCellOfTheGround()
+    public void HealTileIsSetOnOneCellOfTheGround()
     {
         Do("click PlayButton", "wait 0.1");
         Tilemap heal = Find("HealTiles").GetComponent<Tilemap>();
